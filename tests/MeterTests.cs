@@ -121,18 +121,18 @@ public class MeterTests {
 		Assert.Equal(5, popup.Delta);
 
 		popup.Percent = 10;
-		popup.Percent = 20;
-		popup.Percent = 20;
+		popup.Percent = 15;
+		popup.Percent = 15;
 		Assert.False(popup.State);
-		popup.Percent = 22;
+		popup.Percent = 17;
 		Assert.True(popup.State);
 
 		popup.Mute = true;
 		Assert.False(popup.State);
-		popup.Percent = 23;
+		popup.Percent = 18;
 		Assert.False(popup.State);
 		popup.Mute = false;
-		popup.Percent = 24;
+		popup.Percent = 19;
 		Assert.True(popup.State);
 
 		popup.MeterOff();
@@ -220,13 +220,12 @@ public class MeterTests {
 		FormMeter meter = new FormMeter(1.0f);
 		meter.Percent = 100;
 		Bitmap face = Render(meter);
-		// Below the bar, which spans rows 8 to 24: a lit cell at x 19, a gap at x 25.
+		// Below the bar, which spans rows 8 to 24: a lit cell at x 19, a gap at x 25, no bar at x 5.
 		Color background = face.GetPixel(5, 45);
 
 		Assert.InRange(face.GetPixel(19, 26).B - background.B, 20, 80);
 		Assert.InRange(face.GetPixel(19, 40).B - background.B, -3, 3);
-		Color gap = face.GetPixel(25, 26);
-		Assert.InRange(gap.B - gap.R, -2, 2);
+		Assert.Equal(face.GetPixel(5, 26).ToArgb(), face.GetPixel(25, 26).ToArgb());
 
 		meter.Dispose();
 		}
