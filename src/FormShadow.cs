@@ -12,11 +12,6 @@ public class FormShadow : Form {
 	private const double ShadowOpacity = 0.5;
 	private const int FadeSteps = 8;
 
-	private System.ComponentModel.IContainer 
-		components = null;
-
-//--
-
 	public FormShadow()
 		: base() {
 
@@ -78,19 +73,6 @@ public class FormShadow : Form {
 	
 	//--
 	
-	#region Dispose
-	protected override void Dispose( bool disposing ) {
-		if( disposing ) {
-			if (components != null) {
-				components.Dispose();
-				}
-			}
-		base.Dispose(disposing);
-		}
-	#endregion
-	
-	//------------
-
 	#region Windows Form Designer generated code
 
 	private void InitializeComponent() {
