@@ -48,7 +48,11 @@ namespace Library
         //destructor
         ~PopupMeter()
         {
-            MeterOff();
+            // Runs on the finalizer thread: the forms are taken down on their own thread.
+            if ((the_state == true) && (TheMeter.IsHandleCreated == true))
+            {
+                TheMeter.BeginInvoke(new MethodInvoker(MeterOff));
+            }
         }
         //[@@@ PROPERTIES @@@]
         //=======================================================	

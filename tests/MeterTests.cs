@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 
 using Library;
@@ -51,6 +52,13 @@ public class MeterTests {
 		return;
 		}
 
+	// Leaves a meter on with no reference kept to its PopupMeter.
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private static void DropMeterOn(Form parent) {
+		new PopupMeter(parent).MeterOn();
+		return;
+		}
+
 	//------------
 
 	[Fact]
@@ -75,6 +83,14 @@ public class MeterTests {
 		Assert.False(popup.State);
 		Assert.Null(popup.Form);
 		Assert.True(meter.IsDisposed && shadow.IsDisposed);
+		Assert.True(parent.Enabled);
+
+		// A PopupMeter collected while on takes its meter down on the parent's thread.
+		DropMeterOn(parent);
+		GC.Collect();
+		GC.WaitForPendingFinalizers();
+		Application.DoEvents();
+		Assert.Empty(parent.OwnedForms);
 		Assert.True(parent.Enabled);
 		parent.Dispose();
 		}
