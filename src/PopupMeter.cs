@@ -209,7 +209,7 @@ namespace Library
                 TheShadow.FadeOut(TheMeter);
                 TheShadow.Stop();
                 TheMeter.Stop();
-                ((System.ComponentModel.Component)TheShadow).Dispose();
+                TheShadow.Dispose();
                 TheMeter.Dispose();
                 TheShadow = null;
                 TheMeter = null;
