@@ -46,9 +46,8 @@ public class FormMeter : Form {
 	public string Status {
 		get { return the_status;  }   
 		set { 
-			string new_status = value;
-			if (the_status != new_status) {
-				the_status = new_status;
+			if (the_status != value) {
+				the_status = value;
                 // Update repaints synchronously, so the new text shows before the setter returns.
                 Invalidate();
 				Update();
@@ -111,8 +110,7 @@ public class FormMeter : Form {
 	//------------
 
 	private void FormMeter_KeyDown(object sender, KeyEventArgs e) {
-		Keys the_key = e.KeyCode;
-		if (the_key == Keys.Escape) {
+		if (e.KeyCode == Keys.Escape) {
 			// Only set here and never cleared. Whoever runs the work has to poll it.
 			Escape = true;
 			e.Handled = true;
@@ -225,16 +223,16 @@ public class FormMeter : Form {
 		g.DrawString(
 			percent_text, font,
 			shadow_brush,
-			(float)(string_x + shadow_depth),
-			(float)(string_y + shadow_depth));
+			string_x + shadow_depth,
+			string_y + shadow_depth);
 		shadow_brush.Dispose();
 		
 		Brush text_brush = new SolidBrush(Color.White);
 		g.DrawString(
 			percent_text, font,
 			text_brush,
-			(float)(string_x),
-			(float)(string_y));
+			string_x,
+			string_y);
 		text_brush.Dispose();
 		
 	//--
@@ -254,7 +252,7 @@ public class FormMeter : Form {
 			string_cy = string_size.Height;
 			string_x = (cx - string_cx)/2;
 			string_y = cy - 4 - string_cy;
-			g.DrawString(the_status, font, white_brush, (float)string_x, (float)string_y);
+			g.DrawString(the_status, font, white_brush, string_x, string_y);
 
 			white_brush.Dispose();
 			font.Dispose();
