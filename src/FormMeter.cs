@@ -145,8 +145,8 @@ public class FormMeter : Form {
 
 		int meter_cx = (int)(cx*0.90f);
 		int meter_cy = (int)(cy*0.25f);
-		Bitmap bitmap1 = new Bitmap(meter_cx, meter_cy);
-		Graphics tempGraphics = Graphics.FromImage(bitmap1);
+		Bitmap meter_bitmap = new Bitmap(meter_cx, meter_cy);
+		Graphics meter_graphics = Graphics.FromImage(meter_bitmap);
 
 		int cell_count = 20;
 		// Cells are placed every meter_cx/20 pixels but drawn 2 pixels narrower, which leaves a
@@ -175,12 +175,12 @@ public class FormMeter : Form {
 			else on = true;
 
 			if (on) {
-				tempGraphics.DrawImage(
+				meter_graphics.DrawImage(
 					cellBitmap, 
 					x, y);
 				continue;
 				}
-			tempGraphics.DrawImage(
+			meter_graphics.DrawImage(
 				backBitmap, 
 				x, y);
 			continue;
@@ -188,22 +188,22 @@ public class FormMeter : Form {
 		backBitmap.Dispose();
 		cellBitmap.Dispose();
 
-		tempGraphics.Dispose();
+		meter_graphics.Dispose();
 
 		int meter_x = (cx - meter_cx)/2;
 		int meter_y = 8;
-		g.DrawImage(bitmap1, meter_x, meter_y);
+		g.DrawImage(meter_bitmap, meter_x, meter_y);
 
-		Bitmap bitmap2 = new Bitmap(bitmap1);
+		Bitmap reflection_bitmap = new Bitmap(meter_bitmap);
 		// A vertical mirror of the bar, drawn directly below it and faded to form the reflection.
-		bitmap2.RotateFlip(RotateFlipType.Rotate180FlipX);
-		Imaging.AlphaFade(bitmap2, ImagingFade.Out, 64, 0);
+		reflection_bitmap.RotateFlip(RotateFlipType.Rotate180FlipX);
+		Imaging.AlphaFade(reflection_bitmap, ImagingFade.Out, 64, 0);
 		// The percentage text is drawn over the reflection, starting 2 pixels below the bar.
 		meter_y += meter_cy;
-		g.DrawImage(bitmap2, meter_x, meter_y);
-		bitmap2.Dispose();
+		g.DrawImage(reflection_bitmap, meter_x, meter_y);
+		reflection_bitmap.Dispose();
 
-		bitmap1.Dispose();
+		meter_bitmap.Dispose();
 		
 		Font font = new Font(
 			"Microsoft Sans Serif",
